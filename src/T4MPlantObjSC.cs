@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no fields or methods, so attaching it adds no behaviour.
+/// </summary>
+public class T4MPlantObjSC : MonoBehaviour {
+}
