@@ -308,7 +308,7 @@ public class CUIManager: MonoBehaviour
             }
 
             bool IsPlayerCar = false;
-            Transform racerTransform = this.m_RaceManager.GetTransformByRank( this.m_RaceManager.GetMaxRacer() - 1 - i, out IsPlayerCar );
+            Transform racerTransform = this.m_RaceManager.GetTransformByRank( this.m_RaceManager.GetMaxRacer() - 1 - i, ref IsPlayerCar );
 
             if( racerTransform == null )
             {
@@ -384,7 +384,7 @@ public class CUIManager: MonoBehaviour
             }
 
             bool IsPlayerCar = false;
-            Transform racerTransform = this.m_RaceManager.GetTransformByRank( i, out IsPlayerCar );
+            Transform racerTransform = this.m_RaceManager.GetTransformByRank( i, ref IsPlayerCar );
 
             if( racerTransform == null )
             {

@@ -116,11 +116,11 @@ public class SAICSmartAICar : CCarController
             bool isHitOtherCar = false;
             for (int i = 0; i < collision.contacts.Length; ++i)
             {
-                string tag = collision.contacts[i].thisCollider.gameObject.tag;
+                string tag = collision.contacts[i].otherCollider.gameObject.tag;
 
                 // The other car is found through the root of the contact collider; contacts that
                 // resolve to this car are skipped.
-                SAICSmartAICar otherCar = collision.contacts[i].thisCollider.transform.root.GetComponent<SAICSmartAICar>();
+                SAICSmartAICar otherCar = collision.contacts[i].otherCollider.transform.root.GetComponent<SAICSmartAICar>();
                 if (otherCar != null && otherCar != this)
                 {
                     isHitOtherCar |= (otherCar.GetSpeed() >= m_MaxSpeedCrashed && tag == "Car");

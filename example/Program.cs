@@ -1,0 +1,81 @@
+using System;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Starts the game at build index 0 and reads typed commands, one a line: click NAME, press NAME,
+/// release NAME, wait SECONDS, show, quit. The end of the input quits too.
+/// </summary>
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Scenes.Register();
+        Host.Start();
+        string line;
+        while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            Execute(line.Trim());
+        }
+    }
+
+    public static void Execute(string line)
+    {
+        int space = line.IndexOf(' ');
+        string command = space < 0 ? line : line.Substring(0, space);
+        string argument = space < 0 ? "" : line.Substring(space + 1).Trim();
+        float seconds;
+        switch (command)
+        {
+            case "":
+                return;
+            case "click":
+            case "press":
+            case "release":
+                bool found = command == "click" ? Host.Click(argument) : command == "press" ? Host.Press(argument) : Host.Release(argument);
+                Console.WriteLine(found ? command + " " + argument : "no active object named '" + argument + "'");
+                // A few frames let the click's scene load or change show.
+                Host.Run(0.1f);
+                return;
+            case "wait":
+                if (float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0) Host.Run(seconds);
+                else Console.WriteLine("wait needs a number of seconds");
+                return;
+            case "show":
+                Show();
+                return;
+            case "quit":
+                Application.Quit();
+                return;
+            default:
+                Console.WriteLine("unknown command '" + command + "': click, press, release NAME; wait SECONDS; show; quit");
+                return;
+        }
+    }
+
+    /// <summary>
+    /// Prints what the screen shows: the scene, the active texts, images and buttons, and the camera.
+    /// </summary>
+    static void Show()
+    {
+        Console.WriteLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture));
+        foreach (GameObject gameObject in Host.Objects)
+        {
+            if (!gameObject.activeInHierarchy) continue;
+            Text text = gameObject.GetComponent<Text>();
+            Image image = gameObject.GetComponent<Image>();
+            Camera camera = gameObject.GetComponent<Camera>();
+            string sprite = image != null && image.sprite != null ? " [" + image.sprite.name + "]" : "";
+            if (text != null) Console.WriteLine("  text " + gameObject.name + ": " + text.text.Replace("\n", "\\n"));
+            if (gameObject.GetComponent<Button>() != null) Console.WriteLine("  button " + gameObject.name + sprite);
+            else if (image != null && image.type == Image.Type.Filled) Console.WriteLine("  image " + gameObject.name + ": " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + sprite);
+            else if (image != null && image.sprite != null) Console.WriteLine("  image " + gameObject.name + sprite + " at " + gameObject.transform.localPosition);
+            if (camera != null)
+            {
+                BWEffect effect = gameObject.GetComponent<BWEffect>();
+                Console.WriteLine("  camera " + gameObject.name + " at " + gameObject.transform.position + (effect != null ? ", black and white " + effect.intensity.ToString("0.00", CultureInfo.InvariantCulture) : ""));
+            }
+        }
+    }
+}
