@@ -33,8 +33,15 @@ public static class Program
             case "click":
             case "press":
             case "release":
-                bool found = command == "click" ? Host.Click(argument) : command == "press" ? Host.Press(argument) : Host.Release(argument);
-                Console.WriteLine(found ? command + " " + argument : "no active object named '" + argument + "'");
+                if (Host.Find(argument) == null)
+                {
+                    Console.WriteLine("no active object named '" + argument + "'");
+                    return;
+                }
+                Console.WriteLine(command + " " + argument);
+                if (command == "click") Host.Click(argument);
+                else if (command == "press") Host.Press(argument);
+                else Host.Release(argument);
                 // A few frames let the click's scene load or change show.
                 Host.Run(0.1f);
                 return;
@@ -70,7 +77,7 @@ public static class Program
             if (text != null) Console.WriteLine("  text " + gameObject.name + ": " + text.text.Replace("\n", "\\n"));
             if (gameObject.GetComponent<Button>() != null) Console.WriteLine("  button " + gameObject.name + sprite);
             else if (image != null && image.type == Image.Type.Filled) Console.WriteLine("  image " + gameObject.name + ": " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + sprite);
-            else if (image != null && image.sprite != null) Console.WriteLine("  image " + gameObject.name + sprite + " at " + gameObject.transform.localPosition);
+            else if (image != null) Console.WriteLine("  image " + gameObject.name + sprite + " at " + gameObject.transform.localPosition);
             if (camera != null)
             {
                 BWEffect effect = gameObject.GetComponent<BWEffect>();
