@@ -106,9 +106,11 @@ public class RaceTests
         Harness.Race("SinglePlayerModeButton");
         Vector3 start = Player.transform.position;
         Host.Press("ThrottleButton");
-        Host.Run(2.0f);
-        Assert.InRange(Player.GetSpeed(), 40, 45);
-        Assert.True(Player.transform.position.x - start.x > 10);
+        Host.Run(3.0f);
+        Assert.InRange(Player.GetSpeed(), 60, 66);
+        Assert.True(Player.transform.position.x - start.x > 25);
+        // Driven by hand, the car counts the waypoints it passes.
+        Assert.True(Player.GetTotalWaypointPass() > 0);
         Host.Press("TurnLeftButton");
         Host.Run(0.5f);
         Host.Release("TurnLeftButton");
