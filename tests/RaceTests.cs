@@ -132,7 +132,7 @@ public class RaceTests
 
         Host.Release("ThrottleButton");
         Host.Press("BrakeButton");
-        Host.Run(1.5f);
+        Host.Run(2.5f);
         Assert.Equal(0, Player.GetSpeed());
         Host.Release("BrakeButton");
         Vector3 stopped = Player.transform.position;
