@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -62,22 +63,25 @@ public static class Program
     }
 
     /// <summary>
-    /// Prints what the screen shows: the scene, the active texts, images and buttons, and the camera.
+    /// Prints what the screen shows and the speakers play: the scene, the active texts, images and
+    /// buttons, the sound sources and the camera.
     /// </summary>
     static void Show()
     {
-        Console.WriteLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture));
+        Console.WriteLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + ", volume " + AudioListener.volume);
         foreach (GameObject gameObject in Host.Objects)
         {
             if (!gameObject.activeInHierarchy) continue;
             Text text = gameObject.GetComponent<Text>();
             Image image = gameObject.GetComponent<Image>();
             Camera camera = gameObject.GetComponent<Camera>();
+            string[] playing = gameObject.GetComponentsInChildren<AudioSource>().Where(audio => audio.isPlaying).Select(audio => audio.clip.name).ToArray();
             string sprite = image != null && image.sprite != null ? " [" + image.sprite.name + "]" : "";
             if (text != null) Console.WriteLine("  text " + gameObject.name + ": " + text.text.Replace("\n", "\\n"));
             if (gameObject.GetComponent<Button>() != null) Console.WriteLine("  button " + gameObject.name + sprite);
             else if (image != null && image.type == Image.Type.Filled) Console.WriteLine("  image " + gameObject.name + ": " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + sprite);
             else if (image != null) Console.WriteLine("  image " + gameObject.name + sprite + " at " + gameObject.transform.localPosition);
+            if (gameObject.GetComponent<AudioSource>() != null) Console.WriteLine("  sound " + gameObject.name + ": " + (playing.Length > 0 ? string.Join(", ", playing) : "silent"));
             if (camera != null)
             {
                 BWEffect effect = gameObject.GetComponent<BWEffect>();

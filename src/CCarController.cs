@@ -168,7 +168,9 @@ public class CCarController : MonoBehaviour
         m_HeavyWeightTime -= dt;
         if (!m_IsActive && m_FreezeTime <= 0 && m_ConfusionTime <= 0)
         {
+            // The brake that a freeze or confusion pickup pulled is let go when its effect ends.
             m_IsActive = true;
+            UnBrake();
         }
     }
 

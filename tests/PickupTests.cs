@@ -46,8 +46,10 @@ public class PickupTests
         Host.Press("ThrottleButton");
         Host.Run(1.0f);
         Assert.Equal(0, Player.GetSpeed());
+        Host.Run(2.5f);
+        Assert.True(Player.GetSpeed() > 10);
 
-        Host.Run(28.0f);
+        Host.Run(25.5f);
         Assert.False(nitro.GetActive());
         Host.Run(1.5f);
         Assert.True(nitro.GetActive());

@@ -42,7 +42,7 @@ public static class Resources
 // Kept in a text file, one key a line: key TAB type (i or s) TAB value, key and value %-escaped.
 public static class PlayerPrefs
 {
-    internal static string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RacingGame", "PlayerPrefs.txt");
+    internal static string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "RacingGame", "PlayerPrefs.txt");
     static Dictionary<string, string> s_Values; // key -> type letter + value
 
     internal static void Unload() => s_Values = null;
