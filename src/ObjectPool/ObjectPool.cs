@@ -27,10 +27,7 @@ namespace ObjectPool
 
         public void Set(T item)
         {
-            if (!m_FreeItems.Contains(item))
-            {
-                m_FreeItems.Add(item);
-            }
+            m_FreeItems.Add(item);
         }
     }
 }
