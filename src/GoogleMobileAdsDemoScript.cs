@@ -24,7 +24,7 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
         }
     }
 
-    [SerializeField] private string m_BannerAdUnitId = "unused";
+    [SerializeField] private string m_BannerAdUnitId = "race";
     private BannerView m_BannerView;
 
     void Awake()

@@ -161,7 +161,7 @@ internal static class Runtime
 
     internal static Object Instantiate(Object original)
     {
-        if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+        if (original == null) throw new ArgumentException("Instantiate needs an object, not null.");
         GameObject go = original as GameObject ?? (original as Component)?.gameObject;
         GameObject root = go?.transform.root.gameObject;
         Entry e = root is not null && root.inert && root.prefabPath != null ? FindEntry(root.prefabPath) : null;
@@ -179,7 +179,7 @@ internal static class Runtime
     internal static void Destroy(Object obj, float delay)
     {
         if (obj == null) return;
-        if (obj is GameObject g && g.inert || obj is Component c && c.gameObject.inert) Debug.LogError("Destroying assets is not permitted: " + obj.name);
+        if (obj is GameObject g && g.inert || obj is Component c && c.gameObject.inert) Debug.LogError("A prefab is not destroyed: " + obj.name);
         else destroys.Add((obj, delay > 0f ? time + delay : -1));
     }
 
@@ -187,7 +187,7 @@ internal static class Runtime
     {
         if (obj is null || obj.destroyed) return;
         if (obj is GameObject go) { go.transform.m_Parent?.children.Remove(go.transform); MarkDestroyed(go); }
-        else if (obj is Transform) Debug.LogError("Can't destroy the Transform of " + obj.name + "; destroy its GameObject instead.");
+        else if (obj is Transform) Debug.LogError("A Transform goes only with its GameObject: " + obj.name);
         else if (obj is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; }
         else obj.destroyed = true;
         EndCoroutines();
@@ -211,7 +211,7 @@ internal static class Runtime
     {
         if (owner.destroyed || !owner.gameObject.activeInHierarchy)
         {
-            Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+            Debug.LogError("No coroutine on the inactive object " + owner.name);
             return null;
         }
         var co = new Coroutine { owner = owner, routine = routine };
@@ -265,7 +265,7 @@ internal static class Runtime
     {
         if (index < 0 || index >= scenes.Count)
         {
-            Debug.LogError("Scene '" + what + "' couldn't be loaded because it has not been added to the build settings");
+            Debug.LogError("No scene registered as " + what);
             return null;
         }
         pendingScene = index;
