@@ -18,25 +18,30 @@ public class FinishTests
         Assert.Equal(CCarController.ECarControl.AI, Player.GetCarControl());
     }
 
+    /// <summary>
+    /// Puts the player on its last lap, ahead by waypoints or at its start place, after the given race time.
+    /// </summary>
+    static void Finish(int lap, bool ahead, float time = 0)
+    {
+        if (time > 0) Scenes.Set(CRaceManager.Instance, "m_CurrentTime", time);
+        Player.lap = lap;
+        if (ahead) Player.totalWaypointPassed = 100;
+        Host.Frame();
+    }
+
     [Fact]
     public void SinglePlayerIsWonOnlyInFirstPlaceWithinTheTime()
     {
         Harness.Race("SinglePlayerModeButton");
-        Player.lap = 1;
-        Host.Frame();
+        Finish(1, false);
         AssertFinished("Your rank 4", "Mission Fail");
 
         Harness.Race("SinglePlayerModeButton");
-        Player.lap = 1;
-        Player.totalWaypointPassed = 100;
-        Host.Frame();
+        Finish(1, true);
         AssertFinished("Your rank 1", "Mission Complete");
 
         Harness.Race("SinglePlayerModeButton");
-        Scenes.Set(CRaceManager.Instance, "m_CurrentTime", 181.0f);
-        Player.lap = 1;
-        Player.totalWaypointPassed = 100;
-        Host.Frame();
+        Finish(1, true, 181.0f);
         AssertFinished("Your rank 1", "Mission Fail");
     }
 
@@ -51,9 +56,7 @@ public class FinishTests
         AssertFinished("Your rank " + (Player.GetRank() + 1), "Mission Complete");
 
         Harness.Race("TimeTrialModeButton");
-        Scenes.Set(CRaceManager.Instance, "m_CurrentTime", 301.0f);
-        Player.lap = 2;
-        Host.Frame();
+        Finish(2, false, 301.0f);
         AssertFinished("Your rank 4", "Mission Fail");
     }
 
@@ -64,17 +67,14 @@ public class FinishTests
         Assert.Equal(8, CRaceManager.Instance.GetMaxRacer());
         Assert.Null(Host.Find("FinishGate"));
         Player.lap = 2;
-        Player.currentWaypoint = Harness.Field<SAICWaypointsContainer>(Player, "waypointsContainer").waypoints.Count - 3;
+        Player.currentWaypoint = Player.waypointsContainer.waypoints.Count - 3;
         Host.Frame();
         Assert.NotNull(Host.Find("FinishGate"));
-        Player.lap = 3;
-        Host.Frame();
+        Finish(3, false);
         AssertFinished("Your rank 8", "Mission Fail");
 
         Harness.Race("ChallengeModeButton");
-        Player.lap = 3;
-        Player.totalWaypointPassed = 100;
-        Host.Frame();
+        Finish(3, true);
         AssertFinished("Your rank 1", "Mission Complete");
 
         Harness.Click("AgainButton");

@@ -62,7 +62,7 @@ public class RaceScreenTests
         CRaceManager.Instance.SetPause(true);
         Host.Frame();
         SAICSmartAICar[] cars = Harness.Racers();
-        Transform waypoint = Harness.Field<SAICWaypointsContainer>(Player, "waypointsContainer").waypoints[5];
+        Transform waypoint = Player.waypointsContainer.waypoints[5];
         for (int i = 0; i < cars.Length; ++i)
         {
             cars[i].currentWaypoint = 5;
