@@ -6,6 +6,8 @@ public class CNitroGift : CGilfBehaviour
     {
         base.ActiveGilf(controller);
 
-        controller.SetCurrentNitro(controller.GetCurrentNitro() + m_AmountNitro);
+        // The base already adds the nitro of a NitroForce gift.
+        if (m_Type != CEnum.ECarEffect.NitroForce)
+            controller.SetCurrentNitro(controller.GetCurrentNitro() + m_AmountNitro);
     }
 }

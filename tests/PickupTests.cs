@@ -28,7 +28,7 @@ public class PickupTests
         Assert.False(nitro.GetActive());
         Assert.False(nitro.transform.GetChild(0).gameObject.activeSelf);
         Take("NitroGift");
-        Assert.Equal(75, Player.GetCurrentNitro());
+        Assert.Equal(50, Player.GetCurrentNitro());
         Take("IceCreamRocket");
         Assert.Equal(1, Player.GetCurrentRocket());
         Take("HeavyWeight");
