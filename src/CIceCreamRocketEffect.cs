@@ -11,11 +11,13 @@ public class CIceCreamRocketEffect : CEffectBehaviour
     [SerializeField] private CCarController m_Target;
     [SerializeField] private AnimationCurve m_AnimationCurve;
     [SerializeField] private float m_Speed = 3.0f;
+    private float m_StartSpeed;
 
     // Unity Events
     protected override void Start()
     {
         base.Start();
+        m_StartSpeed = m_Speed;
     }
 
     // Protected Functions
@@ -36,6 +38,8 @@ public class CIceCreamRocketEffect : CEffectBehaviour
         pos.z = begin.z ;
         m_Transform.position = pos;
         m_Transform.rotation = m_Owner.transform.rotation;
+        // Each flight starts again from the set speed.
+        m_Speed = m_StartSpeed;
 
         // Moves on only once a target exists; until then it stays in Start.
         return (m_Target != null);
@@ -55,7 +59,7 @@ public class CIceCreamRocketEffect : CEffectBehaviour
 
         Vector3 dir = (tar - pos).normalized;
         float sqrDis = (tar - pos).sqrMagnitude;
-        // Speed keeps growing by 2 per second, so a moving target is caught in the end.
+        // Speed grows by 2 per second of the flight, so a moving target is caught in the end.
         m_Speed += Time.deltaTime * 2.0f;
         pos.x += dir.x * m_Speed * Time.deltaTime;
         // Height follows the curve on a one-second loop and is not a path to the target.

@@ -167,6 +167,15 @@ public class RaceTests
         race.SetEffect("IceCreamRocket", taken[1]);
         racers[0].SpawnRocket();
         Assert.Equal(1, racers[0].GetCurrentRocket());
+
+        // Back in the pool once it lands, the rocket flies its next flight from the set speed again.
+        Host.Run(0.1f);
+        float speed = Harness.Field<float>(taken[0], "m_Speed");
+        for (int frame = 0; frame < 50 * 10 && taken[0].gameObject.activeSelf; ++frame) Host.Frame();
+        Player.SpawnRocket();
+        Assert.True(taken[0].gameObject.activeSelf);
+        Host.Run(0.1f);
+        Assert.Equal(speed, Harness.Field<float>(taken[0], "m_Speed"), 3);
     }
 
     [Fact]
