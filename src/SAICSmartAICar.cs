@@ -475,12 +475,12 @@ public class SAICSmartAICar : CCarController
     }
 
     /// <summary>
-    /// The point is flattened to y = 0 before being moved into local space; the return value is the
-    /// squared distance.
+    /// The point is flattened to the car's height before being moved into local space; the return
+    /// value is the squared distance.
     /// </summary>
     public override float GetDistanceWayPoint(int index)
     {
-        Vector3 v = transform.InverseTransformPoint(new Vector3(waypointsContainer.waypoints[index].position.x, 0, waypointsContainer.waypoints[index].position.z));
+        Vector3 v = transform.InverseTransformPoint(new Vector3(waypointsContainer.waypoints[index].position.x, transform.position.y, waypointsContainer.waypoints[index].position.z));
         return v.sqrMagnitude;
     }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -78,6 +79,13 @@ public class RaceTests
         Assert.All(cars, car => Assert.True(car.GetTotalWaypointPass() > 10));
         Assert.InRange(zoneSpeed, 30, 50.5f);
         Assert.True(dodged);
+
+        // On a track raised above the pass radius the cars still pass their waypoints.
+        cars[0].waypointsContainer.transform.root.position += Vector3.up * 30;
+        foreach (SAICSmartAICar car in cars) car.transform.position += Vector3.up * 30;
+        int[] passed = cars.Select(car => car.GetTotalWaypointPass()).ToArray();
+        Host.Run(3.0f);
+        Assert.Contains(cars, car => car.GetTotalWaypointPass() > passed[Array.IndexOf(cars, car)]);
     }
 
     [Fact]
