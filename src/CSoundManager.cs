@@ -55,9 +55,9 @@ public class CSoundManager : MonoBehaviour {
     public void PlayButtonSound() {
         m_CanPlay = PlayerPrefs.GetInt("PLAYER_VOLUMN", 1) == 1;
         if (!m_CanPlay) return;
-        // Picks the first idle source; if all are busy the click is dropped. Because music loops
-        // on the last source, that one is never idle.
-        for (int i = 0; i < m_AudioSources.Length; ++i) {
+        // Picks the first idle source; if all are busy the click is dropped. The last source is
+        // kept for the music.
+        for (int i = 0; i < m_AudioSources.Length - 1; ++i) {
             if (!m_AudioSources[i].isPlaying) {
                 m_AudioSources[i].clip = m_ButtonSound;
                 m_AudioSources[i].loop = false;
