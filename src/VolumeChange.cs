@@ -13,7 +13,7 @@ public class VolumeChange : MonoBehaviour {
     {
         mVolumeController = GetComponent<VolumeController>();
 
-        index = PlayerPrefs.GetInt(PlayerPrefsKey.KeyTags.volume);
+        index = PlayerPrefs.GetInt(PlayerPrefsKey.KeyTags.volume, (int)(Sound.On));
 
         image = GetComponent<UnityEngine.UI.Image>();
 
