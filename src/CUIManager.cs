@@ -653,7 +653,7 @@ public class CUIManager: MonoBehaviour
             this.m_AlreadyPlayButton.onClick.RemoveAllListeners();
             this.m_AlreadyPlayButton.onClick.AddListener( () =>
             {
-                this.m_SelectModePanel.SetActive( false );
+                this.m_SelectMapPanel.SetActive( false );
                 this.m_LoadingPanel.SetActive( true );
                 SetLoadingImageProcess( 0.0f, 0.0f );
                 this.m_SceneManager.LoadSceneAsync( CRaceManager.SelectedScene );
