@@ -51,7 +51,8 @@ public class PickupTests
 
         Host.Run(25.5f);
         Assert.False(nitro.GetActive());
-        Host.Run(1.5f);
+        // Frame by frame: a car driving through takes it again as soon as it is back.
+        for (int frame = 0; frame < 75 && !nitro.GetActive(); ++frame) Host.Frame();
         Assert.True(nitro.GetActive());
         Assert.True(nitro.transform.GetChild(0).gameObject.activeSelf);
     }

@@ -190,6 +190,8 @@ public class RaceTests
     public void NitroIsKeptWithinZeroAndAHundredAndRaisesTheTopSpeed()
     {
         Harness.Race("SinglePlayerModeButton");
+        // A car taking the random gift may roll a hammer that freezes the player.
+        Host.Find("RandomGift").GetComponent<CGilfBehaviour>().SetActive(false);
         Player.SetCurrentNitro(90);
         Player.SetCurrentNitro(Player.GetCurrentNitro() + 25);
         Assert.Equal(100, Player.GetCurrentNitro());
