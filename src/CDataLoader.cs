@@ -11,7 +11,7 @@ public class CDataLoader : MonoBehaviour {
         get {
             lock (m_SingletonObject) {
                 if (m_Instance == null) {
-                    GameObject prefab = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/DataLoader"));
+                    GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefabs/DataLoader"));
                     m_Instance = prefab.GetComponent<CDataLoader>();
                 }
                 return m_Instance;

@@ -11,7 +11,7 @@ public class CNetworkManager : NetworkManager {
         get {
             lock (m_SingletonObject) {
                 if (NetworkManager.singleton == null) {
-                    GameObject prefab = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/NetworkManager"));
+                    GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefabs/NetworkManager"));
                     NetworkManager.singleton = prefab.GetComponent<CNetworkManager>();
                 }
                 return NetworkManager.singleton as CNetworkManager;

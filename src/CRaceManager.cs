@@ -23,7 +23,7 @@ public class CRaceManager : NetworkBehaviour {
         get {
             lock (m_SingletonObject) {
                 if (m_Instance == null) {
-                    GameObject prefab = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/RaceManager"));
+                    GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefabs/RaceManager"));
                     m_Instance = prefab.GetComponent<CRaceManager>();
                 }
                 return m_Instance;
@@ -75,7 +75,7 @@ public class CRaceManager : NetworkBehaviour {
         Random.seed = (int)System.DateTime.Now.Ticks;
         m_UIManager = CUIManager.GetInstance();
         m_SceneManager = CSceneManager.GetInstance();
-        m_Camera = (CCameraSmoothFollow)CCameraSmoothFollow.Instance;
+        m_Camera = CCameraSmoothFollow.Instance;
         // Mode sets racer count, laps and time limit; 9999 seconds acts as no limit for Challenge
         // and other modes.
         switch (SelectedMode) {

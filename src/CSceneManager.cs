@@ -13,7 +13,7 @@ public class CSceneManager : MonoBehaviour {
         get {
             lock (m_SingletonObject) {
                 if (m_Instance == null) {
-                    GameObject prefab = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/SceneManager"));
+                    GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefabs/SceneManager"));
                     m_Instance = prefab.GetComponent<CSceneManager>();
                 }
                 return m_Instance;

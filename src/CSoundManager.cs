@@ -11,7 +11,7 @@ public class CSoundManager : MonoBehaviour {
         get {
             lock (m_SingletonObject) {
                 if (m_Instance == null) {
-                    GameObject prefab = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/SoundManager"));
+                    GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefabs/SoundManager"));
                     m_Instance = prefab.GetComponent<CSoundManager>();
                 }
                 return m_Instance;

@@ -16,7 +16,7 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
             {
                 if (m_Instance == null)
                 {
-                    GameObject prefab = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/GoogleMobileAds"));
+                    GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefabs/GoogleMobileAds"));
                     m_Instance = prefab.GetComponent<GoogleMobileAdsDemoScript>();
                 }
                 return m_Instance;

@@ -17,7 +17,7 @@ public class IAPManager : MonoBehaviour
             {
                 if (m_Instance == null)
                 {
-                    GameObject prefab = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/IAPManager"));
+                    GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefabs/IAPManager"));
                     m_Instance = prefab.GetComponent<IAPManager>();
                 }
                 return m_Instance;

@@ -50,7 +50,7 @@ public class VolumeController : MonoBehaviour
     {
         status = _status;
         // The Sound value becomes the listener volume directly, so it must lie between 0 and 1.
-        AudioListener.volume = (float)status;
+        AudioListener.volume = status;
         PlayerPrefs.SetInt(PlayerPrefsKey.KeyTags.volume, status);      //  setting
     }
 
