@@ -228,7 +228,6 @@ public class CRaceManager : NetworkBehaviour {
         Debug.Log("Complete Car player " + Time.time);
         m_Player = player;
         m_Player.SetCarControl(CCarController.ECarControl.Manual);
-        NetworkIdentity playerNetID = m_Player.GetComponent<NetworkIdentity>();
         m_Camera.SetPlayerTarget(m_Player.transform);
         m_Camera.SetPlayerController(m_Player);
         m_UIManager.SetPlayerTarget(m_Player);
@@ -420,8 +419,7 @@ public class CRaceManager : NetworkBehaviour {
     }
     void UNetVersion() { }
     public override bool OnSerialize(NetworkWriter writer, bool forceAll) {
-        bool isDirty = false;
-        return isDirty;
+        return false;
     }
     public override void OnDeserialize(NetworkReader reader, bool initialState) { }
 }
