@@ -272,7 +272,7 @@ public class SAICSmartAICar : CCarController
 
     private void FixedRaycasts()
     {
-        Vector3 fwd = transform.TransformDirection(new Vector3(0, 0, 1));
+        Vector3 fwd = transform.TransformDirection(Vector3.forward);
         // Rays start at the height of the front wheel, so low obstacles are hit.
         Vector3 raycastPoint = new Vector3(transform.localPosition.x, FrontLeftWheelCollider.transform.position.y, transform.localPosition.z);
         RaycastHit hit;
