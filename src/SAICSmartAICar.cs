@@ -18,7 +18,7 @@ public class SAICSmartAICar : CCarController
 	protected bool ignoreWaypointNow;
 
     // Private Members
-    private int m_DefaultWaypoint;
+    private int m_LastWaypoint;
 
     // Unity Events Function
     protected override void Start()
@@ -149,9 +149,9 @@ public class SAICSmartAICar : CCarController
         PushNitro(!inBrakeZone && m_CurrentNitro > m_NitroConsumption && m_CarControl == CCarController.ECarControl.AI);
 
         // A rocket is spawned once each time the target waypoint changes.
-        if(m_DefaultWaypoint != currentWaypoint)
+        if(m_LastWaypoint != currentWaypoint)
         {
-            m_DefaultWaypoint = currentWaypoint;
+            m_LastWaypoint = currentWaypoint;
             SpawnRocket();
         }
     }
@@ -277,160 +277,160 @@ public class SAICSmartAICar : CCarController
         Vector3 raycastPoint = new Vector3(transform.localPosition.x, FrontLeftWheelCollider.transform.position.y, transform.localPosition.z);
         RaycastHit hit;
 
-        bool leftB1 = false;
-        bool rightB1 = false;
-        bool leftA1 = false;
-        bool rightA1 = false;
-        bool left45 = false;
-        bool right45 = false;
+        bool leftWide = false;
+        bool rightWide = false;
+        bool leftTight = false;
+        bool rightTight = false;
+        bool leftSide = false;
+        bool rightSide = false;
 
-        float leftHelperB1 = 0f;
-        float rightHelperB1 = 0f;
-        float leftHelperA1 = 0f;
-        float rightHelperA1 = 0f;
-        float left45helper = 0f;
-        float right45helper = 0f;
+        float leftWideHelper = 0f;
+        float rightWideHelper = 0f;
+        float leftTightHelper = 0f;
+        float rightTightHelper = 0f;
+        float leftSideHelper = 0f;
+        float rightSideHelper = 0f;
 
         // Ray angles in degrees: tight pair at ±7, wide pair at ±25, side pair at ±90.
-        float x11 = 7f;
-        float x21 = 25f;
-        float x31 = 90f;
+        float tightRayAngle = 7f;
+        float wideRayAngle = 25f;
+        float sideRayAngle = 90f;
 
-        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(x11, transform.up) * fwd * tightRayLength, Color.white);
-        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-x11, transform.up) * fwd * tightRayLength, Color.white);
+        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(tightRayAngle, transform.up) * fwd * tightRayLength, Color.white);
+        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-tightRayAngle, transform.up) * fwd * tightRayLength, Color.white);
 
-        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(x21, transform.up) * fwd * wideRayLength, Color.white);
-        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-x21, transform.up) * fwd * wideRayLength, Color.white);
+        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(wideRayAngle, transform.up) * fwd * wideRayLength, Color.white);
+        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-wideRayAngle, transform.up) * fwd * wideRayLength, Color.white);
 
-        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(x31, transform.up) * fwd * sideRayLength, Color.white);
-        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-x31, transform.up) * fwd * sideRayLength, Color.white);
+        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(sideRayAngle, transform.up) * fwd * sideRayLength, Color.white);
+        Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-sideRayAngle, transform.up) * fwd * sideRayLength, Color.white);
 
-        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(x11, transform.up) * fwd, out hit, tightRayLength, obstacleLayers))
+        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(tightRayAngle, transform.up) * fwd, out hit, tightRayLength, obstacleLayers))
         {
             // Triggers and this car's own colliders are ignored.
             if (hit.collider.isTrigger == false && hit.transform.root != transform)
             {
-                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(x11, transform.up) * fwd * tightRayLength, Color.red);
+                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(tightRayAngle, transform.up) * fwd * tightRayLength, Color.red);
                 // Closer hits steer harder: a right hit at half tightRayLength gives -0.5, which
                 // steers left.
-                rightHelperA1 = Mathf.Lerp(-1f, 0f, hit.distance / tightRayLength);
-                rightA1 = true;
+                rightTightHelper = Mathf.Lerp(-1f, 0f, hit.distance / tightRayLength);
+                rightTight = true;
             }
             else
             {
-                rightHelperA1 = 0f;
-                rightA1 = false;
+                rightTightHelper = 0f;
+                rightTight = false;
             }
         }
         else
         {
-            rightHelperA1 = 0f;
-            rightA1 = false;
+            rightTightHelper = 0f;
+            rightTight = false;
         }
 
-        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(-x11, transform.up) * fwd, out hit, tightRayLength, obstacleLayers))
+        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(-tightRayAngle, transform.up) * fwd, out hit, tightRayLength, obstacleLayers))
         {
             if (hit.collider.isTrigger == false && hit.transform.root != transform)
             {
-                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-x11, transform.up) * fwd * tightRayLength, Color.red);
-                leftHelperA1 = Mathf.Lerp(1f, 0f, hit.distance / tightRayLength);
-                leftA1 = true;
+                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-tightRayAngle, transform.up) * fwd * tightRayLength, Color.red);
+                leftTightHelper = Mathf.Lerp(1f, 0f, hit.distance / tightRayLength);
+                leftTight = true;
             }
             else
             {
-                leftHelperA1 = 0f;
-                leftA1 = false;
+                leftTightHelper = 0f;
+                leftTight = false;
             }
 
         }
         else
         {
-            leftHelperA1 = 0f;
-            leftA1 = false;
+            leftTightHelper = 0f;
+            leftTight = false;
         }
 
-        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(x21, transform.up) * fwd, out hit, wideRayLength, obstacleLayers))
+        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(wideRayAngle, transform.up) * fwd, out hit, wideRayLength, obstacleLayers))
         {
             if (hit.collider.isTrigger == false && hit.transform.root != transform)
             {
-                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(x21, transform.up) * fwd * wideRayLength, Color.red);
+                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(wideRayAngle, transform.up) * fwd * wideRayLength, Color.red);
                 // Wide rays count half as much as tight ones, at most ±0.5.
-                rightHelperB1 = Mathf.Lerp(-0.5f, 0f, hit.distance / wideRayLength);
-                rightB1 = true;
+                rightWideHelper = Mathf.Lerp(-0.5f, 0f, hit.distance / wideRayLength);
+                rightWide = true;
             }
             else
             {
-                rightHelperB1 = 0f;
-                rightB1 = false;
+                rightWideHelper = 0f;
+                rightWide = false;
             }
         }
         else
         {
-            rightHelperB1 = 0f;
-            rightB1 = false;
+            rightWideHelper = 0f;
+            rightWide = false;
         }
 
-        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(-x21, transform.up) * fwd, out hit, wideRayLength, obstacleLayers))
+        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(-wideRayAngle, transform.up) * fwd, out hit, wideRayLength, obstacleLayers))
         {
             if (hit.collider.isTrigger == false && hit.transform.root != transform)
             {
-                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-x21, transform.up) * fwd * wideRayLength, Color.red);
-                leftHelperB1 = Mathf.Lerp(0.5f, 0f, hit.distance / wideRayLength);
-                leftB1 = true;
+                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-wideRayAngle, transform.up) * fwd * wideRayLength, Color.red);
+                leftWideHelper = Mathf.Lerp(0.5f, 0f, hit.distance / wideRayLength);
+                leftWide = true;
             }
             else
             {
-                leftHelperB1 = 0f;
-                leftB1 = false;
+                leftWideHelper = 0f;
+                leftWide = false;
             }
         }
         else
         {
-            leftHelperB1 = 0f;
-            leftB1 = false;
+            leftWideHelper = 0f;
+            leftWide = false;
         }
 
-        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(x31, transform.up) * fwd, out hit, sideRayLength, obstacleLayers))
+        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(sideRayAngle, transform.up) * fwd, out hit, sideRayLength, obstacleLayers))
         {
             if (hit.collider.isTrigger == false && hit.transform.root != transform)
             {
-                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(x31, transform.up) * fwd * sideRayLength, Color.red);
-                right45helper = Mathf.Lerp(-1f, 0f, hit.distance / sideRayLength);
-                right45 = true;
+                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(sideRayAngle, transform.up) * fwd * sideRayLength, Color.red);
+                rightSideHelper = Mathf.Lerp(-1f, 0f, hit.distance / sideRayLength);
+                rightSide = true;
             }
             else
             {
-                right45helper = 0f;
-                right45 = false;
+                rightSideHelper = 0f;
+                rightSide = false;
             }
         }
         else
         {
-            right45helper = 0f;
-            right45 = false;
+            rightSideHelper = 0f;
+            rightSide = false;
         }
 
-        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(-x31, transform.up) * fwd, out hit, sideRayLength, obstacleLayers))
+        if (Physics.Raycast(raycastPoint, Quaternion.AngleAxis(-sideRayAngle, transform.up) * fwd, out hit, sideRayLength, obstacleLayers))
         {
             if (hit.collider.isTrigger == false && hit.transform.root != transform)
             {
-                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-x31, transform.up) * fwd * sideRayLength, Color.red);
-                left45helper = Mathf.Lerp(1f, 0f, hit.distance / sideRayLength);
-                left45 = true;
+                Debug.DrawRay(raycastPoint, Quaternion.AngleAxis(-sideRayAngle, transform.up) * fwd * sideRayLength, Color.red);
+                leftSideHelper = Mathf.Lerp(1f, 0f, hit.distance / sideRayLength);
+                leftSide = true;
             }
             else
             {
-                left45helper = 0f;
-                left45 = false;
+                leftSideHelper = 0f;
+                leftSide = false;
             }
         }
         else
         {
-            left45helper = 0f;
-            left45 = false;
+            leftSideHelper = 0f;
+            leftSide = false;
         }
 
-        if (rightB1 || leftB1 || rightA1 || leftA1 || left45 || right45)
+        if (rightWide || leftWide || rightTight || leftTight || leftSide || rightSide)
         {
             raycasting = true;
         }
@@ -442,7 +442,7 @@ public class SAICSmartAICar : CCarController
         if (raycasting)
         {
             // Helpers from both sides are summed, so hits on both sides can cancel.
-            newInputSteer = rightHelperB1 + leftHelperB1 + rightHelperA1 + leftHelperA1 + left45helper + right45helper;
+            newInputSteer = rightWideHelper + leftWideHelper + rightTightHelper + leftTightHelper + leftSideHelper + rightSideHelper;
         }
         else
         {
