@@ -29,24 +29,24 @@ public class CRandomGilf : CGilfBehaviour
     // Private Functions
     private void ShuffleGilf()
     {
-        int temp = 1;
+        int type = 1;
         // Random value from 0 to 99, compared with running weight totals 40, 50, 60, 65, 70, 100.
         int random = Random.Range(0, 9999) % 100;
-        int index = 0;
+        int total = 0;
 
         for (int i = 0; i < m_GilfTypePercents.Length; ++i)
         {
-            index += m_GilfTypePercents[i];
+            total += m_GilfTypePercents[i];
 
-            if (random <= index)
+            if (random <= total)
             {
                 // Types are shifted by one from the table index: 45 hits the total 50 at i = 1,
                 // giving type 2; enum value 0 is never picked.
-                temp = i + 1;
+                type = i + 1;
                 break;
             }
         }
 
-        m_Type = (CEnum.ECarEffect)temp;
+        m_Type = (CEnum.ECarEffect)type;
     }
 }
