@@ -8,7 +8,6 @@ public sealed class NavMeshAgent : Behaviour
     bool m_HasDestination;
 
     public float speed { get; set; } = 3.5f;
-    public Vector3 destination { get => m_HasDestination ? m_Destination : transform.position; set => SetDestination(value); }
     public bool SetDestination(Vector3 target) { m_Destination = target; m_HasDestination = true; return true; }
 
     // From the transform to the destination on the ground plane, at speed; zero when there.

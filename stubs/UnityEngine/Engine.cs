@@ -80,7 +80,6 @@ public static class PlayerPrefs
 public static class Debug
 {
     public static void Log(object message) => Console.Out.WriteLine(message);
-    public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
     public static void LogError(object message) => Console.Out.WriteLine("Error: " + message);
     // Drawing is the renderer's: nothing is drawn.
     public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }

@@ -28,7 +28,6 @@ public class Transform : Component
     }
 
     public Transform root { get { Transform t = this; while (t.m_Parent is not null) t = t.m_Parent; return t; } }
-    public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
 
     public Vector3 position
